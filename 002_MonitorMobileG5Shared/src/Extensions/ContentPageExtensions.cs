@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+
+namespace Monitor.MobileG5.Shared.Extensions
+{
+    public static class ContentPageExtensions
+    {
+        /// <summary>
+        /// Only affects iOS; on other platforms the setting has no effect.
+        /// </summary>
+        public static void SetSafeArea(this ContentPage page, bool value)
+        {
+            Page.SetUseSafeArea(page.On<Xamarin.Forms.PlatformConfiguration.iOS>(), value);
+        }
+    }
+}
