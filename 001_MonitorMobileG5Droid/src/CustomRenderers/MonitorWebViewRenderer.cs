@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Android.App;
 using Android.Content;
-using Android.Locations;
 using Android.Net;
 using Android.Runtime;
 using Android.Telephony;
@@ -22,6 +21,8 @@ using FileProvider = Android.Support.V4.Content.FileProvider;
 using Handler = Android.OS.Handler;
 using Java.IO;
 using Uri = Android.Net.Uri;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MonitorWebView), typeof(Monitor.MobileG5.Droid.CustomRenderers.MonitorWebViewRenderer))]
 
 namespace Monitor.MobileG5.Droid.CustomRenderers
 {
@@ -86,6 +87,16 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                 e.NewElement.JavaScriptInjectionWithResultCallbackRequested +=
                     JavaScriptInjectionWithResultCallbackRequested;
                 e.NewElement.BackNavigationWithCallbackRequested += BackNavigationRequested;
+                LoadUrl();
+            }
+        }
+
+        protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+
+            if (e.PropertyName == MonitorWebView.UrlProperty.PropertyName)
+            {
                 LoadUrl();
             }
         }
@@ -263,7 +274,7 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                 var url = request.Url.ToString();
                 var ctx = new LinkActionContext(url);
 
-                if (ctx.LinkAction == LinkAction.Default)
+                if (ctx.LinkAction == LinkAction.Unknown)
                 {
                     return base.ShouldOverrideUrlLoading(view, request);
                 }
@@ -277,7 +288,7 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
 
                 var tm = (TelephonyManager) context.GetSystemService(Context.TelephonyService);
 
-                if (ctx.LinkAction == LinkAction.Phone && tm.PhoneType == PhoneType.None)
+                if (ctx.LinkAction == LinkAction.Tel && tm.PhoneType == PhoneType.None)
                 {
                     return true;
                 }
@@ -304,13 +315,13 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                         intent.SetType("message/rfc822");
                         intent.PutExtra(Intent.ExtraEmail, new[] {ctx.Message});
                     }
-                    else if (ctx.LinkAction == LinkAction.Phone)
+                    else if (ctx.LinkAction == LinkAction.Tel)
                     {
                         var uri = Uri.Parse(url);
 
                         intent = new Intent(Intent.ActionDial, uri);
                     }
-                    else if (ctx.LinkAction == LinkAction.Navigate)
+                    else if (ctx.LinkAction == LinkAction.GoogleMaps)
                     {
                         var uri = Uri.Parse(url);
 

@@ -10,7 +10,7 @@ namespace Monitor.MobileG5.Shared.Extensions
         /// </summary>
         public static void SetSafeArea(this ContentPage page, bool value)
         {
-            Page.SetUseSafeArea(page.On<Xamarin.Forms.PlatformConfiguration.iOS>(), value);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(page.On<Xamarin.Forms.PlatformConfiguration.iOS>(), value);
         }
     }
 }
