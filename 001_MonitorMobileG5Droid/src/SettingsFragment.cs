@@ -22,6 +22,12 @@ namespace Monitor.MobileG5.Droid
 			OnSharedPreferenceChanged(PreferenceScreen.SharedPreferences, SettingKeys.MonitorURLKey);
 		}
 
+		public override void OnDestroy()
+		{
+			PreferenceScreen.SharedPreferences.UnregisterOnSharedPreferenceChangeListener(this);
+			base.OnDestroy();
+		}
+
 		public void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key)
 		{
 			if (key == SettingKeys.MonitorURLKey)

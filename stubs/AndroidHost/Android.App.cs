@@ -84,6 +84,8 @@ namespace Android.App
 
         internal void Pause() => OnPause();
 
+        internal void Destroy() => Fragments.ForEach(f => f.OnDestroy());
+
         internal void Describe(StringBuilder screen)
         {
             screen.AppendLine($"[{GetType().Name}] {Title}");
@@ -111,6 +113,7 @@ namespace Android.App
         public Activity Activity { get; internal set; }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual void OnResume() { }
+        public virtual void OnDestroy() { }
     }
 
     public class FragmentManager : Java.Lang.Object

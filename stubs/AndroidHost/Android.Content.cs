@@ -88,6 +88,7 @@ namespace Android.Content
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
         void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
+        void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
     }
 
     public interface ISharedPreferencesOnSharedPreferenceChangeListener

@@ -150,6 +150,7 @@ namespace AndroidHost
                 if (top.GetType().GetCustomAttribute<ActivityAttribute>().NoHistory)
                 {
                     Stack.Remove(top);
+                    top.Destroy();
                 }
             }
 
@@ -165,6 +166,8 @@ namespace AndroidHost
                 (finished as Activity)?.Pause();
                 (Stack.LastOrDefault() as Activity)?.Resume();
             }
+
+            (finished as Activity)?.Destroy();
         }
 
         private bool Ships(string resource)
@@ -330,6 +333,9 @@ namespace AndroidHost
 
         public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) =>
             listeners.Add(listener);
+
+        public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) =>
+            listeners.Remove(listener);
 
         internal void Put(string key, object value)
         {
