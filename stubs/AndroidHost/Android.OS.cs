@@ -11,10 +11,11 @@ namespace Android.OS
     }
 
     /// <summary>
-    /// No level is named, so the device's level shows as its number.
+    /// Only the level the app compares with is named, so the device's level shows as its number.
     /// </summary>
     public enum BuildVersionCodes
     {
+        O = 26,
     }
 
     public class Build : Java.Lang.Object

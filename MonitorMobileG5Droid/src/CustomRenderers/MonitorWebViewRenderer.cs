@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using Xamarin.Forms.Platform.Android;
 using AlertDialog = Android.App.AlertDialog;
 using Build = Android.OS.Build;
+using BuildVersionCodes = Android.OS.BuildVersionCodes;
 using Environment = Android.OS.Environment;
 using File = System.IO.File;
 using FileProvider = Android.Support.V4.Content.FileProvider;
@@ -50,7 +51,7 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
             {
                 var webView = new WebView(Context);
 
-                if ((int) Build.VERSION.SdkInt >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     webView.Settings.SafeBrowsingEnabled = false;
                 }
@@ -151,10 +152,8 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
             public string GetAppVersion()
             {
                 if (!rendererReference.TryGetTarget(out var target)) return null;
-                {
-                    return target.Context.PackageManager.GetPackageInfo(target.Context.PackageName,
-                        0).VersionName;
-                }
+                return target.Context.PackageManager.GetPackageInfo(target.Context.PackageName,
+                    0).VersionName;
             }
 
             [JavascriptInterface]
@@ -185,7 +184,6 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                     mainHandler.Post(() =>
                     {
                         var pdfRequest = JsonConvert.DeserializeObject<PdfDownloadRequest>(request.Data);
-                        var intentType = "application/pdf";
                         var decodedBytes = Convert.FromBase64String(pdfRequest.Payload);
                         var downloadsDir = Path.GetFullPath(
                             target.Context.GetExternalFilesDir(Environment.DirectoryDownloads).AbsolutePath);
@@ -206,7 +204,7 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                             ActivityFlags.GrantReadUriPermission);
 
                         var pdfOpenIntent = new Intent(Intent.ActionView);
-                        pdfOpenIntent.SetDataAndType(contentUri, intentType);
+                        pdfOpenIntent.SetDataAndType(contentUri, "application/pdf");
 
                         pdfOpenIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                         pdfOpenIntent.AddFlags(ActivityFlags.NewTask);
@@ -219,11 +217,7 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
                         }
                         catch (Exception)
                         {
-                            var text = "Unable to open PDF-file";
-                            var duration = ToastLength.Short;
-
-                            var toast = Toast.MakeText(target.Context, text, duration);
-                            toast.Show();
+                            Toast.MakeText(target.Context, "Unable to open PDF-file", ToastLength.Short).Show();
                         }
                     });
                     return;
@@ -286,9 +280,9 @@ namespace Monitor.MobileG5.Droid.CustomRenderers
 
                 var context = target.Context;
 
-                var tm = (TelephonyManager) context.GetSystemService(Context.TelephonyService);
+                var telephonyManager = (TelephonyManager) context.GetSystemService(Context.TelephonyService);
 
-                if (ctx.LinkAction == LinkAction.Tel && tm.PhoneType == PhoneType.None)
+                if (ctx.LinkAction == LinkAction.Tel && telephonyManager.PhoneType == PhoneType.None)
                 {
                     return true;
                 }
