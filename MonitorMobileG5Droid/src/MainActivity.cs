@@ -17,7 +17,7 @@ using Android.Content.PM;
 namespace Monitor.MobileG5.Droid
 {
     [Activity(Label = "Monitor G5", Icon = "@drawable/icon", MainLauncher = false,
-        ConfigurationChanges = global::Android.Content.PM.ConfigChanges.ScreenSize | global::Android.Content.PM.ConfigChanges.Orientation,
+        ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation,
         Theme = "@android:style/Theme.Holo.Light")]
     public class MainActivity : FormsApplicationActivity
     {
@@ -41,8 +41,7 @@ namespace Monitor.MobileG5.Droid
 
             // This activity is the context for preferences, dialogs and starting the settings
             // screen.
-            var app = new App(new AndroidBootstrapper(this));
-            LoadApplication(app);
+            LoadApplication(new App(new AndroidBootstrapper(this)));
 
             // Resize mode must be set before the workaround hooks layout changes for the soft
             // keyboard.
@@ -51,7 +50,7 @@ namespace Monitor.MobileG5.Droid
             AndroidResizeOnSoftKeyboardInputWorkaround.AssistActivity(this);
         }
         
-        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             // Forwards results to ZXing's permission handling so camera requests complete.
             PermissionsHandler.OnRequestPermissionsResult(requestCode, permissions, grantResults);

@@ -10,7 +10,7 @@ using Android.Content.PM;
 namespace Monitor.MobileG5.Droid
 {
     [Activity(Label = "", Icon = "@drawable/icon", 
-        ConfigurationChanges = global::Android.Content.PM.ConfigChanges.ScreenSize | global::Android.Content.PM.ConfigChanges.Orientation
+        ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation
     )]
     public class SettingsActivity : Android.App.Activity
     {

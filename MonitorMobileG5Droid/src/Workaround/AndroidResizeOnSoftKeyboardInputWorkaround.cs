@@ -29,10 +29,8 @@ namespace Monitor.MobileG5.Droid.Workaround
             View content =
                 ((FrameLayout)rootView.FindViewById(Android.Resource.Id.Content)).GetChildAt(0);
 
-            ViewGroup.LayoutParams parms = content.LayoutParameters;
-
             // Undoes the keyboard resize by giving the content the full root height.
-            parms.Height = content.RootView.Height;
+            content.LayoutParameters.Height = content.RootView.Height;
             content.RequestLayout();
         }
 

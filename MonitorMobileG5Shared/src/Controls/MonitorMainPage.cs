@@ -87,13 +87,11 @@ namespace Monitor.MobileG5.Shared.Controls
             monitorWebView.SetBinding(MonitorWebView.UrlProperty, "MonitorUrl");
             monitorWebView.SetBinding(IsVisibleProperty, "Ready");
 
-            var rootStack = new StackLayout()
+            Content = new StackLayout()
             {
                 BackgroundColor = Color.FromHex("#FFFFFF"),
                 Children = { startScreen, monitorWebView }
             };
-
-            Content = rootStack;
 
             WebView = monitorWebView;
             // The bus objects subscribe to events in their constructors, so WebView must be
